@@ -38,6 +38,13 @@ namespace RPCFTViewer
     {
         bool IsAllowedUser;
 
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public FileTransferMainUI()
+        {
+            InitializeComponent();
+        }
+
         [DllImport("user32.dll")]
         private static extern bool SetForegroundWindow(IntPtr hWnd);
         [DllImport("user32.dll")]

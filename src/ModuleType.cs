@@ -1,0 +1,8 @@
+namespace RPCFTViewer
+{
+    public enum ModuleType
+    {
+        FileTransfer,
+        CommandLine
+    }
+}
