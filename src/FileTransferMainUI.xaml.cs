@@ -91,12 +91,12 @@ namespace RPCFTViewer
                 string _encPassword = string.Empty;
                 var runningProcesses = new List<Process>();
                 var coreViewerProcesses = Process.GetProcessesByName("RPCCoreViewer").ToList();
-                var codecEngineProcesses = Process.GetProcessesByName("RPCCoreViewerL").ToList();
-                var codecEngineProcesses2 = Process.GetProcessesByName("RPCCodecEngine").ToList();
+                var coreViewerLProcesses = Process.GetProcessesByName("RPCCoreViewerL").ToList();
+                var codecEngineProcesses = Process.GetProcessesByName("RPCCodecEngine").ToList();
 
                 runningProcesses.AddRange(coreViewerProcesses);
+                runningProcesses.AddRange(coreViewerLProcesses);
                 runningProcesses.AddRange(codecEngineProcesses);
-                runningProcesses.AddRange(codecEngineProcesses2);
 
                 if (runningProcesses.Count() > 0)
                 {
